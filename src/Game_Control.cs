@@ -56,8 +56,7 @@ public class Game_Control : MonoBehaviour {
 		GoldsT.text = PlayerPrefs.GetInt ("Silver").ToString ();
 		PlayerO.GetComponent<Controller.Character_Control>().enabled = true;
 		PLayerO_new=(GameObject)Instantiate (PlayerO);
-		// This is PlayerO's own component, not the instantiated copy's.
-		Char_Control=PlayerO.GetComponent<Controller.Character_Control> ();
+		Char_Control=PLayerO_new.GetComponent<Controller.Character_Control> ();
 		// Retryf and NextF reload the scene while time scale can still be 0 from LoseF or
 		// ExampleWin; without this reset the new match would start frozen.
 		Time.timeScale = 1;
@@ -428,10 +427,10 @@ public class Game_Control : MonoBehaviour {
 		{
 		case ShowResult.Finished:
 			Debug.Log ("The ad was successfully shown.");
-			// The doubled score is added in full. In mode 0 ExampleWin already paid Score, so a
-			// score of 5 ends as 5 + 10 = 15 silver. In modes 1 and 2 silver was paid per kill.
-			Score *= 2;
+			// The score was already paid once (by ExampleWin in mode 0, per kill in modes 1 and
+			// 2), so paying it again doubles it: a score of 5 ends as 10 silver.
 			PlayerPrefs.SetInt ("Silver",PlayerPrefs.GetInt("Silver")+Score);
+			Score *= 2;
 			Points.text = Score.ToString ();
 			GoldsT.text = PlayerPrefs.GetInt ("Silver").ToString ();
 			// Hiding the button prevents a second doubling from the same panel.
@@ -461,6 +460,7 @@ public class Game_Control : MonoBehaviour {
 
 				PlayerO.GetComponent<Controller.Character_Control>().enabled=true;
 				PLayerO_new=(GameObject)Instantiate (PlayerO);
+				Char_Control=PLayerO_new.GetComponent<Controller.Character_Control> ();
 				Destroy (Current_Evil_Stick [0]);
 				CreateEvilF ();
 				LoseO.SetActive (false);
