@@ -36,6 +36,7 @@ public static class Host
             case null:
                 break;
             case "click":
+                Engine.Frame();
                 Click(w[1], w.Skip(2).Select(a => (object)int.Parse(a)).ToArray());
                 Engine.Frame();
                 break;
@@ -58,7 +59,10 @@ public static class Host
         }
     }
 
-    /// <summary>A button wired to a public method of the active component of that type, as a Button's OnClick.</summary>
+    /// <summary>
+    /// A button wired to a public method of the active component of that type, as a Button's OnClick;
+    /// pressed on a frame that has run, so a scene just loaded has started.
+    /// </summary>
     static void Click(string target, object[] args)
     {
         int dot = target.LastIndexOf('.');
