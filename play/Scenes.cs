@@ -39,10 +39,7 @@ public static class Scenes
     {
         var arrow = ArrowPrefab();
         Sound("Game_Music", null, null);
-        var ground = Obj("Ground");
-        ground.tag = "Block";
-        ground.transform.localPosition = new Vector3(0, -103.5f, 0);
-        ground.AddComponent<Collider>().radius = 100;
+        Ground();
 
         // The player stands left of the enemies and aims right; the enemies face him.
         var player = Archer<Character_Control>("Archery_Character_AnimPos", "Player", arrow, Quaternion.Euler(0, 180, 0) * Quaternion.Inverse(Quaternion.Euler(-10, 45, 0)), 120);
@@ -77,10 +74,11 @@ public static class Scenes
         Fill(gc, null);
     }
 
-    /// <summary>The two scripts that neither game scene uses.</summary>
+    /// <summary>The two scripts that neither game scene uses, and a ground for TestScript's arrows to land on.</summary>
     static void Bench()
     {
         Sound("Game_Music", null, null);
+        Ground();
         var test = Obj("TestScript").AddComponent<TestScript>();
         test.Row_New = ArrowPrefab();
         test.Row_General = test._Row = Obj("Row_General");
@@ -94,6 +92,14 @@ public static class Scenes
         (sm.MainMenu, sm.Setting) = (mainMenu, setting);
         Fill(sm, setting);
         sm.gameObject.AddComponent<AudioSource>().clip = music == "Menu_Music" ? sm.Menu_Music : sm.Game_Music;
+    }
+
+    static void Ground()
+    {
+        var ground = Obj("Ground");
+        ground.tag = "Block";
+        ground.transform.localPosition = new Vector3(0, -103.5f, 0);
+        ground.AddComponent<Collider>().radius = 100;
     }
 
     static GameObject Shop(GameObject back)

@@ -362,13 +362,12 @@ namespace UnityEngine
             {
                 var from = body.transform.position.N;
                 body.velocity = body.velocity + new Vector3(0, -9.81f, 0) * dt;
-                body.transform.position = body.transform.position + body.velocity * dt;
-                var to = body.transform.position.N;
+                var path = body.velocity.N * dt;
+                body.transform.position = Vector3.Of(from + path);
                 foreach (var mine in body.gameObject.GetComponents<Collider>().Where(c => c.enabled))
                 {
                     foreach (var other in colliders.Where(o => o.gameObject != body.gameObject))
                     {
-                        var path = to - from;
                         var along = path == N.Vector3.Zero ? 0 : Math.Clamp(N.Vector3.Dot(other.transform.position.N - from, path) / path.LengthSquared(), 0, 1);
                         bool touching = N.Vector3.Distance(from + path * along, other.transform.position.N) < mine.radius + other.radius;
                         if (!touching) contacts.Remove((mine, other));
