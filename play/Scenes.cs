@@ -41,7 +41,8 @@ public static class Scenes
         Sound("Game_Music", null, null);
         Ground();
 
-        // The player stands left of the enemies and aims right; the enemies face him.
+        // The player stands left of the enemies and aims right; the enemies face him. Each shoulder
+        // undoes the fixed turn that its script gives the bow hand: (-10, 45) for the player, 75 for the enemy.
         var player = Archer<Character_Control>("Archery_Character_AnimPos", "Player", arrow, Quaternion.Euler(0, 180, 0) * Quaternion.Inverse(Quaternion.Euler(-10, 45, 0)), 120);
         player.transform.localPosition = new Vector3(-7, -1, 0);
         var evil = Archer<Evil_STickman>("Evil_Stick", "Evil", arrow, Quaternion.Euler(0, 15, 0), -90);
