@@ -3,7 +3,6 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Controller;
@@ -74,14 +73,7 @@ public static class Host
             Console.WriteLine("no button for " + target);
             return;
         }
-        try
-        {
-            m.Invoke(script, args);
-        }
-        catch (TargetInvocationException e)
-        {
-            Debug.LogError(e.InnerException.GetType().Name + ": " + e.InnerException.Message);
-        }
+        Engine.Safe(() => m.Invoke(script, args));
     }
 
     /// <summary>One finger: down at the first point, moved to the second over five frames, lifted.</summary>

@@ -277,7 +277,7 @@ namespace UnityEngine
         }
 
         /// <summary>As in the engine, a script's exception is logged and the frame goes on.</summary>
-        static void Safe(Action action)
+        public static void Safe(Action action)
         {
             try
             {
