@@ -60,7 +60,9 @@ public class Arrow : MonoBehaviour
                 Shout = true;
                 SM.Arrow_2F();
                 // The arrow is frozen, its collider disabled and it is parented to the hit object,
-                // so it stays stuck and moves with that body part.
+                // so it stays stuck and moves with that body part. Collis stops the in-flight
+                // rotation.
+                Collis = true;
                 GetComponent<Rigidbody>().isKinematic = true;
                 GetComponent<CapsuleCollider>().enabled = false;
                 gameObject.transform.parent = collision.gameObject.transform;
@@ -102,7 +104,6 @@ public class Arrow : MonoBehaviour
                     }
                     else
                     {
-                        // Collis stops the in-flight rotation in FixedUpdate.
                         Collis = true;
                         GetComponent<Rigidbody>().isKinematic = true;
                     }

@@ -116,12 +116,12 @@ public class Game_Control : MonoBehaviour {
 				Score += 35;
 			}
 
-			else if(Kills>100)
+			else if(Kills>50)
 			{
 				PlayerPrefs.SetInt ("Silver", PlayerPrefs.GetInt ("Silver") + 25);
 				Score += 25;
 			}
-			else if(Kills>100)
+			else if(Kills>25)
 			{
 				PlayerPrefs.SetInt ("Silver", PlayerPrefs.GetInt ("Silver") + 15);
 				Score += 15;

@@ -50,6 +50,7 @@ public class Menu : MonoBehaviour {
 			{
 				General_Menu.SetActive (true);
 				Menu_1.SetActive (false);
+				Exit_Menu.SetActive (false);
 			}
 		}
 	}

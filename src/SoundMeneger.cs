@@ -75,7 +75,7 @@ public class SoundMeneger : MonoBehaviour
     {
         if (PlayerPrefs.GetInt("Sound") == 0)
         {
-            GetComponent<AudioSource>().PlayOneShot(Arrow_1, 0f);
+            GetComponent<AudioSource>().PlayOneShot(Arrow_1, 5f);
         }
     }
 

@@ -70,7 +70,8 @@ namespace UnityEngine
     {
         public static int FloorToInt(float f) => (int)MathF.Floor(f);
         public static float Asin(float f) => MathF.Asin(f);
-        public static float Tan(float f) => MathF.Tan(f);
+        public static float Atan(float f) => MathF.Atan(f);
+        public static float Clamp(float value, float min, float max) => Math.Clamp(value, min, max);
     }
 
     /// <summary>As the engine's: int ranges leave out the max, float ranges don't.</summary>

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -49,6 +50,8 @@ public class GameTests : Play
         }
         Do("drag 600 300 595 100", "wait 0.02");
         Assert.Equal(2, All<Arrow>().Length);
+        Do("drag 600 300 400 0", "wait 0.02");
+        Assert.True(All<Arrow>().Last().GetComponent<Rigidbody>().velocity.y > 10);
     }
 
     [Fact]
@@ -79,6 +82,8 @@ public class GameTests : Play
         Assert.InRange(shots, 4, 6);
         Assert.True(All<Arrow>().All(a => a.GetComponent<Rigidbody>().velocity.x < 0));
         var evil = Alive;
+        var (from, to) = (evil.transform.position, Player.transform.position);
+        Assert.Equal(Math.Atan2(to.y + 1 - from.y, from.x - to.x) * 180 / Math.PI, evil.Ang, 2);
         KillAll();
         Assert.Equal("1", All<Game_Control>().Single().KillText_1.text);
         Assert.All(evil.GetComponentsInChildren<Collider>().Where(c => c.gameObject.tag != "arrow"), c => Assert.False(c.GetComponent<Rigidbody>().isKinematic));
@@ -120,6 +125,14 @@ public class GameTests : Play
         Assert.Equal(("3", 3), (Text("KillText_1"), Pref("Silver")));
         Assert.Equal(new[] { 2, 2, 3 }, hps);
         Assert.True(delays[0] > delays[1] && delays[1] > delays[2]);
+        foreach (var (kills, pay) in new[] { (25, 15), (50, 25) })
+        {
+            WaitFor(() => Alive != null, 5);
+            All<Game_Control>().Single().Kills = kills;
+            int silver = Pref("Silver");
+            KillAll();
+            Assert.Equal(silver + pay, Pref("Silver"));
+        }
     }
 
     [Fact]
@@ -127,7 +140,8 @@ public class GameTests : Play
     {
         Start(0, "Start=1 Item_4=2 Item_8=2");
         Do("click Menu.Current_Level_2 2", "wait 0.1");
-        WaitFor(() => Player.HP < Player.MaxHP);
+        WaitFor(() => Player.HP <= 5);
+        Assert.Equal(0.7f * Player.HP / Player.MaxHP, Player.HPObj.transform.localScale.z, 4);
         for (int wave = 1; wave <= 12; wave++)
         {
             KillAll();
@@ -177,7 +191,7 @@ public class GameTests : Play
             Assert.DoesNotContain("sound Arrow_1", Log());
             Do("click Game_Control.ResumeGame", "drag 600 300 100 300");
             Assert.Equal(1, Time.timeScale);
-            Assert.Contains("sound Arrow_1", Log());
+            Assert.Contains("sound Arrow_1 5", Log());
         }
     }
 

@@ -20,6 +20,8 @@ public class MenuTests : Play
         Assert.True(Shown("Exit_Menu") && !Shown("General_Menu"));
         Do("click Menu.MEnu_ExitF");
         Assert.True(!Shown("Exit_Menu") && Shown("General_Menu"));
+        Do("key Escape", "key Escape");
+        Assert.True(!Shown("Exit_Menu") && Shown("General_Menu"));
         Do("click Menu.rateF", "click Menu.ExitF");
         Assert.Contains("open market://details?id=", Log());
         Assert.True(Engine.Quit);

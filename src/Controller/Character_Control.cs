@@ -235,14 +235,14 @@ namespace Controller
             _Row.GetComponent<Arrow>().IsStartR = true;
         }
         /// <summary>
-        /// Aim angle is Asin of the vertical over horizontal drag, times 54. Asin returns NaN when
-        /// the ratio is outside -1 to 1.
+        /// Aim angle is Asin of the vertical over horizontal drag, times 54. The ratio is clamped to
+        /// -1 to 1, so a steep or vertical drag aims at the limit instead of giving NaN.
         /// </summary>
         void Rot_Hand(Vector2 P1, Vector2 P2)
         {
             float D_Y = P2.y - P1.y;
             float D_Y_1 = P2.x - P1.x;
-            Rotation_Hand = -(Mathf.Asin(D_Y / D_Y_1) * 54);
+            Rotation_Hand = -(Mathf.Asin(Mathf.Clamp(D_Y / D_Y_1, -1, 1)) * 54);
         }
 
         /*Cheat*/
@@ -256,20 +256,21 @@ namespace Controller
             HP -= _HP;
             if (HP > 0)
             {
-                HPObj.transform.localScale = new Vector3(HPObj.transform.localScale.x, HPObj.transform.localScale.y, HPObj.transform.localScale.z / MaxHP * HP);
+                HPObj.transform.localScale = new Vector3(HPObj.transform.localScale.x, HPObj.transform.localScale.y, HPObj.transform.localScale.z / (HP + _HP) * HP);
             }
             else
             {
                 HPObj.transform.localScale = new Vector3(HPObj.transform.localScale.x, HPObj.transform.localScale.y, 0);
             }
-            // At zero HP the ragdoll goes limp, and LoseF is called 3 seconds later.
-            if (HP <= 0)
+            // At zero HP the ragdoll goes limp, and LoseF is called 3 seconds later, once: later
+            // hits on the fallen body start no more.
+            if (HP <= 0 && HP + _HP > 0)
             {
                 foreach (var Rb in m_colliders)
                 {
                     Rb.GetComponent<Rigidbody>().isKinematic = false;
-                    StartCoroutine(Example());
                 }
+                StartCoroutine(Example());
             }
         }
         IEnumerator Example()
