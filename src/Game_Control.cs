@@ -55,7 +55,7 @@ public class Game_Control : MonoBehaviour {
 		admob.Admob.Instance().loadInterstitial ();
 		GoldsT.text = PlayerPrefs.GetInt ("Silver").ToString ();
 		PlayerO.GetComponent<Controller.Character_Control>().enabled = true;
-		PLayerO_new=(GameObject)Instantiate (PlayerO);
+		PLayerO_new=Instantiate (PlayerO);
 		Char_Control=PLayerO_new.GetComponent<Controller.Character_Control> ();
 		// Retryf and NextF reload the scene while time scale can still be 0 from LoseF or
 		// ExampleWin; without this reset the new match would start frozen.
@@ -258,18 +258,18 @@ public class Game_Control : MonoBehaviour {
 		{
 			// Integer Random.Range excludes the max, so x is 0..7 and y is -2..3. Ranges like (-2,
 			// -1) always return -2.
-			Current_Evil_Stick[0]=( GameObject)Instantiate (Evil_Stick, new Vector3 (Random.Range (0, 8), Random.Range (-2, 4), 0), Quaternion.Euler (0, 90, 0));
+			Current_Evil_Stick[0]=Instantiate (Evil_Stick, new Vector3 (Random.Range (0, 8), Random.Range (-2, 4), 0), Quaternion.Euler (0, 90, 0));
 		}
 		else if(_Level==2)
 		{
-			Current_Evil_Stick[0]=( GameObject)Instantiate (Evil_Stick, new Vector3 (Random.Range (2, 6), Random.Range (-2, 0), 0), Quaternion.Euler (0, 90, 0));
-			Current_Evil_Stick[1]=( GameObject)Instantiate (Evil_Stick, new Vector3 ( Random.Range (2, 6), Random.Range (2, 4), 0), Quaternion.Euler (0, 90, 0));
+			Current_Evil_Stick[0]=Instantiate (Evil_Stick, new Vector3 (Random.Range (2, 6), Random.Range (-2, 0), 0), Quaternion.Euler (0, 90, 0));
+			Current_Evil_Stick[1]=Instantiate (Evil_Stick, new Vector3 ( Random.Range (2, 6), Random.Range (2, 4), 0), Quaternion.Euler (0, 90, 0));
 		}
 		else
 		{
-			Current_Evil_Stick[0]=( GameObject)Instantiate (Evil_Stick, new Vector3 (Random.Range (0, 8), Random.Range (-2, -1), 0), Quaternion.Euler (0, 90, 0));
-			Current_Evil_Stick[1]=( GameObject)Instantiate (Evil_Stick, new Vector3 ( Random.Range (4, 8), Random.Range (1, 2), 0), Quaternion.Euler (0, 90, 0));
-			Current_Evil_Stick[2]=( GameObject)Instantiate (Evil_Stick, new Vector3 ( Random.Range (3, 8), Random.Range (4, 5), 0), Quaternion.Euler (0, 90, 0));
+			Current_Evil_Stick[0]=Instantiate (Evil_Stick, new Vector3 (Random.Range (0, 8), Random.Range (-2, -1), 0), Quaternion.Euler (0, 90, 0));
+			Current_Evil_Stick[1]=Instantiate (Evil_Stick, new Vector3 ( Random.Range (4, 8), Random.Range (1, 2), 0), Quaternion.Euler (0, 90, 0));
+			Current_Evil_Stick[2]=Instantiate (Evil_Stick, new Vector3 ( Random.Range (3, 8), Random.Range (4, 5), 0), Quaternion.Euler (0, 90, 0));
 		}
 	}
 	public void RestartF()
@@ -459,7 +459,7 @@ public class Game_Control : MonoBehaviour {
 				GoldsT.text = PlayerPrefs.GetInt("Silver").ToString ();
 
 				PlayerO.GetComponent<Controller.Character_Control>().enabled=true;
-				PLayerO_new=(GameObject)Instantiate (PlayerO);
+				PLayerO_new=Instantiate (PlayerO);
 				Char_Control=PLayerO_new.GetComponent<Controller.Character_Control> ();
 				Destroy (Current_Evil_Stick [0]);
 				CreateEvilF ();
