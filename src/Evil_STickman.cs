@@ -46,7 +46,7 @@ public class Evil_STickman : MonoBehaviour
         // The player is found by its spawned clone name, so Start needs that object in the scene
         // already.
         ARchery = GameObject.Find("Archery_Character_AnimPos(Clone)").transform.position;
-        Ang = -Mathf.Atan((ARchery.y + 1 - transform.position.y) / (ARchery.x - transform.position.x)) * 57.29578f;
+        Ang = -Mathf.Atan((ARchery.y + 1 - transform.position.y) / (ARchery.x - transform.position.x)) * Mathf.Rad2Deg;
         // These are integer overloads, so the max is excluded: the aim offset is -20 to 19 and the
         // force is 50 to 99.
         Rotation_Hand = Ang + Random.Range(-20, 20);

@@ -68,6 +68,7 @@ namespace UnityEngine
 
     public static class Mathf
     {
+        public const float Rad2Deg = 57.29578f;
         public static int FloorToInt(float f) => (int)MathF.Floor(f);
         public static float Asin(float f) => MathF.Asin(f);
         public static float Atan(float f) => MathF.Atan(f);
