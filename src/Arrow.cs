@@ -76,9 +76,9 @@ public class Arrow : MonoBehaviour
                     {
                         // RigOn runs once for each Player-tagged collider found on the hit object
                         // and its parents.
-                        foreach (var Rb in colliders)
+                        foreach (var Col in colliders)
                         {
-                            if (Rb.gameObject.tag == "Player")
+                            if (Col.gameObject.tag == "Player")
                             {
                                 collision.gameObject.GetComponentInParent<Controller.Character_Control>().RigOn(2 + Force_Shout);
                                 collision.gameObject.GetComponent<Rigidbody>().AddForce(rb.velocity * 100);
@@ -92,9 +92,9 @@ public class Arrow : MonoBehaviour
                     {
                         colliders = collision.gameObject.GetComponentsInParent<Collider>();
                         {
-                            foreach (var Rb in colliders)
+                            foreach (var Col in colliders)
                             {
-                                if (Rb.gameObject.tag == "Player")
+                                if (Col.gameObject.tag == "Player")
                                 {
                                     collision.gameObject.GetComponentInParent<Controller.Character_Control>().RigOn(1 + Force_Shout);
                                     collision.gameObject.GetComponent<Rigidbody>().AddForce(rb.velocity * 100);
@@ -115,9 +115,9 @@ public class Arrow : MonoBehaviour
                 {
                     colliders = collision.gameObject.GetComponentsInParent<Collider>();
                     {
-                        foreach (var Rb in colliders)
+                        foreach (var Col in colliders)
                         {
-                            if (Rb.gameObject.tag == "Evil")
+                            if (Col.gameObject.tag == "Evil")
                             {
                                 collision.gameObject.GetComponentInParent<Evil_STickman>().RigOn(2 + Force_Shout);
                                 collision.gameObject.GetComponent<Rigidbody>().AddForce(rb.velocity * 100);
@@ -131,9 +131,9 @@ public class Arrow : MonoBehaviour
                     {
                         colliders = collision.gameObject.GetComponentsInParent<Collider>();
                         {
-                            foreach (var Rb in colliders)
+                            foreach (var Col in colliders)
                             {
-                                if (Rb.gameObject.tag == "Evil")
+                                if (Col.gameObject.tag == "Evil")
                                 {
                                     collision.gameObject.GetComponentInParent<Evil_STickman>().RigOn(1 + Force_Shout);
                                     collision.gameObject.GetComponent<Rigidbody>().AddForce(rb.velocity * 100);

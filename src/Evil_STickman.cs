@@ -9,7 +9,7 @@ using UnityEngine;
 public class Evil_STickman : MonoBehaviour
 {
     public GameObject HPObj;
-    Rigidbody[] m_colliders;
+    Rigidbody[] m_rigidbodies;
     [SerializeField] GameObject Left_Hand;
     [SerializeField] GameObject Right_Hand_1;
     [SerializeField] GameObject Right_Hand_2;
@@ -38,8 +38,8 @@ public class Evil_STickman : MonoBehaviour
         HP = MaxHP;
         // Every child rigidbody is made kinematic, so the ragdoll follows the pose until HP runs
         // out.
-        m_colliders = GetComponentsInChildren<Rigidbody>();
-        foreach (var Rb in m_colliders)
+        m_rigidbodies = GetComponentsInChildren<Rigidbody>();
+        foreach (var Rb in m_rigidbodies)
         {
             Rb.GetComponent<Rigidbody>().isKinematic = true;
         }
@@ -58,18 +58,18 @@ public class Evil_STickman : MonoBehaviour
     {
         if (!Deadb)
         {
-            Vector3 angle_leftHand = new Vector3(0, 75, Rotation_Hand);
-            Quaternion qot = Quaternion.Euler(angle_leftHand);
+            Vector3 angle_Hand = new Vector3(0, 75, Rotation_Hand);
+            Quaternion qot = Quaternion.Euler(angle_Hand);
             // A lerp factor of 0.03 per frame eases the arm toward its target, so the speed
             // depends on frame rate.
             Left_Hand.transform.localRotation = Quaternion.Lerp(Left_Hand.transform.localRotation, qot, 0.03f);
 
-            angle_leftHand = new Vector3(-Rotation_Hand * 0.3f, -100 + Force_Shot * 0.4f, -Rotation_Hand);
-            Quaternion qot1 = Quaternion.Euler(angle_leftHand);
+            angle_Hand = new Vector3(-Rotation_Hand * 0.3f, -100 + Force_Shot * 0.4f, -Rotation_Hand);
+            Quaternion qot1 = Quaternion.Euler(angle_Hand);
             Right_Hand_1.transform.localRotation = Quaternion.Lerp(Right_Hand_1.transform.localRotation, qot1, 0.03f);
 
-            angle_leftHand = new Vector3(Force_Shot * 0.5f, -50 - Force_Shot, 0);
-            Quaternion qot2 = Quaternion.Euler(angle_leftHand);
+            angle_Hand = new Vector3(Force_Shot * 0.5f, -50 - Force_Shot, 0);
+            Quaternion qot2 = Quaternion.Euler(angle_Hand);
             Right_Hand_2.transform.localRotation = Quaternion.Lerp(Right_Hand_2.transform.localRotation, qot2, 0.03f);
             // The bow is moved to the hand every frame so it follows the arm.
             Bow.transform.position = Right_Hand_3.transform.position;
@@ -118,7 +118,7 @@ public class Evil_STickman : MonoBehaviour
             if (HP <= 0)
             {
                 GameObject.Find("Main Camera").GetComponent<Game_Control>().Create_Evil();
-                foreach (var Rb in m_colliders)
+                foreach (var Rb in m_rigidbodies)
                 {
                     Rb.GetComponent<Rigidbody>().isKinematic = false;
                     Deadb = true;
@@ -150,7 +150,7 @@ public class Evil_STickman : MonoBehaviour
     void Rot_Hand(Vector2 P1, Vector2 P2)
     {
         float D_Y = P2.y - P1.y;
-        float D_Y_1 = P2.x - P1.x;
-        Rotation_Hand = -(Mathf.Asin(D_Y / D_Y_1) * 54);
+        float D_X = P2.x - P1.x;
+        Rotation_Hand = -(Mathf.Asin(D_Y / D_X) * 54);
     }
 }

@@ -401,17 +401,17 @@ public class Game_Control : MonoBehaviour {
 		ShopO.SetActive (true);
 		ShopO.GetComponent<Shop_Manager> ().BackPAnel = PAnelLIst [i];
 	}
-	bool b;
+	bool TutorialB;
 	/// <summary>
 	/// The first call opens the tutorial. Later calls close it only after TutorFin reports done,
 	/// then set "Start" to 1, which Menu.Start checks.
 	/// </summary>
 	public void TutorialF()
 	{
-		if (!b)
+		if (!TutorialB)
 		{
 			Tutorial.SetActive (true);
-			b = !b;
+			TutorialB = !TutorialB;
 		}
 		else if(Tutorial.GetComponent<TutorFin>()._TutorFin)
 		{

@@ -40,7 +40,7 @@ namespace Controller
         int Right_1_Angle_y = -100;
         int Right_2_Angle_y = 30;
 
-        Rigidbody[] m_colliders;
+        Rigidbody[] m_rigidbodies;
         public Vector3 VK;
         public bool b2;
         bool b;
@@ -61,8 +61,8 @@ namespace Controller
             GM = GameObject.Find("Main Camera").GetComponent<Game_Control>();
             SM = GameObject.Find("SoundManager").GetComponent<SoundMeneger>();
             HP = MaxHP;
-            m_colliders = GetComponentsInChildren<Rigidbody>();
-            foreach (var Rb in m_colliders)
+            m_rigidbodies = GetComponentsInChildren<Rigidbody>();
+            foreach (var Rb in m_rigidbodies)
             {
                 Rb.GetComponent<Rigidbody>().isKinematic = true;
             }
@@ -153,12 +153,12 @@ namespace Controller
             // are zero when not drawing.
             Bow.transform.position = Right_Hand_3.transform.position;
 
-            Vector3 angle_leftHand = new Vector3(0 - 10, 30 + 15, Left_Angle_z + Rotation_Hand);
-            Left_Hand.transform.localRotation = Quaternion.Euler(angle_leftHand);
-            angle_leftHand = new Vector3(Right_1_Angle_z + Rotation_Hand * 0.4f, -125 + Force_Shot, Right_1_Angle_z - Rotation_Hand * 0.6f);
-            Right_Hand_1.transform.localRotation = Quaternion.Euler(angle_leftHand);
-            angle_leftHand = new Vector3(0 - Force_Shot * 0.5f, -40 - Force_Shot, 40);
-            Right_Hand_2.transform.localRotation = Quaternion.Euler(angle_leftHand);
+            Vector3 angle_Hand = new Vector3(0 - 10, 30 + 15, Left_Angle_z + Rotation_Hand);
+            Left_Hand.transform.localRotation = Quaternion.Euler(angle_Hand);
+            angle_Hand = new Vector3(Right_1_Angle_z + Rotation_Hand * 0.4f, -125 + Force_Shot, Right_1_Angle_z - Rotation_Hand * 0.6f);
+            Right_Hand_1.transform.localRotation = Quaternion.Euler(angle_Hand);
+            angle_Hand = new Vector3(0 - Force_Shot * 0.5f, -40 - Force_Shot, 40);
+            Right_Hand_2.transform.localRotation = Quaternion.Euler(angle_Hand);
 
             if (Input.touchCount > 0)
             {
@@ -241,8 +241,8 @@ namespace Controller
         void Rot_Hand(Vector2 P1, Vector2 P2)
         {
             float D_Y = P2.y - P1.y;
-            float D_Y_1 = P2.x - P1.x;
-            Rotation_Hand = -(Mathf.Asin(Mathf.Clamp(D_Y / D_Y_1, -1, 1)) * 54);
+            float D_X = P2.x - P1.x;
+            Rotation_Hand = -(Mathf.Asin(Mathf.Clamp(D_Y / D_X, -1, 1)) * 54);
         }
 
         /*Cheat*/
@@ -266,7 +266,7 @@ namespace Controller
             // hits on the fallen body start no more.
             if (HP <= 0 && HP + _HP > 0)
             {
-                foreach (var Rb in m_colliders)
+                foreach (var Rb in m_rigidbodies)
                 {
                     Rb.GetComponent<Rigidbody>().isKinematic = false;
                 }
