@@ -59,18 +59,15 @@ public class Evil_STickman : MonoBehaviour
         if (!Deadb)
         {
             Vector3 angle_Hand = new Vector3(0, 75, Rotation_Hand);
-            Quaternion qot = Quaternion.Euler(angle_Hand);
             // A lerp factor of 0.03 per frame eases the arm toward its target, so the speed
             // depends on frame rate.
-            Left_Hand.transform.localRotation = Quaternion.Lerp(Left_Hand.transform.localRotation, qot, 0.03f);
+            Left_Hand.transform.localRotation = Quaternion.Lerp(Left_Hand.transform.localRotation, Quaternion.Euler(angle_Hand), 0.03f);
 
             angle_Hand = new Vector3(-Rotation_Hand * 0.3f, -100 + Force_Shot * 0.4f, -Rotation_Hand);
-            Quaternion qot1 = Quaternion.Euler(angle_Hand);
-            Right_Hand_1.transform.localRotation = Quaternion.Lerp(Right_Hand_1.transform.localRotation, qot1, 0.03f);
+            Right_Hand_1.transform.localRotation = Quaternion.Lerp(Right_Hand_1.transform.localRotation, Quaternion.Euler(angle_Hand), 0.03f);
 
             angle_Hand = new Vector3(Force_Shot * 0.5f, -50 - Force_Shot, 0);
-            Quaternion qot2 = Quaternion.Euler(angle_Hand);
-            Right_Hand_2.transform.localRotation = Quaternion.Lerp(Right_Hand_2.transform.localRotation, qot2, 0.03f);
+            Right_Hand_2.transform.localRotation = Quaternion.Lerp(Right_Hand_2.transform.localRotation, Quaternion.Euler(angle_Hand), 0.03f);
             // The bow is moved to the hand every frame so it follows the arm.
             Bow.transform.position = Right_Hand_3.transform.position;
 
