@@ -58,7 +58,7 @@ public class Game_Control : MonoBehaviour {
 		PLayerO_new=Instantiate (PlayerO);
 		Char_Control=PLayerO_new.GetComponent<Controller.Character_Control> ();
 		// Retryf and NextF reload the scene while time scale can still be 0 from LoseF or
-		// ExampleWin; without this reset the new match would start frozen.
+		// Show_Win; without this reset the new match would start frozen.
 		Time.timeScale = 1;
 		SM=GameObject.Find("SoundManager").GetComponent<SoundMeneger>();
 		_Level=PlayerPrefs.GetInt ("Level");
@@ -152,7 +152,7 @@ public class Game_Control : MonoBehaviour {
 				GameObject.Find ("Archery_Character_AnimPos(Clone)").GetComponent<Controller.Character_Control> ().enabled = false;
 				Char_Control.enabled = false;
 				Points.text = Score.ToString ();
-				StartCoroutine (ExampleWin ());
+				StartCoroutine (Show_Win ());
 			}
 			else
 			{
@@ -187,7 +187,7 @@ public class Game_Control : MonoBehaviour {
 							Slider_Level.value = Evil_HP - 2;
 							TimeRespaun = 3;
 							Next_LevelAnim.SetTrigger ("NLA");
-							StartCoroutine (Example());
+							StartCoroutine (Next_Wave());
 						}
 						else 
 						{
@@ -196,7 +196,7 @@ public class Game_Control : MonoBehaviour {
 				}
 				else if(ModI==1)
 				{
-					StartCoroutine (Example());
+					StartCoroutine (Next_Wave());
 				}
 
 			}
@@ -207,7 +207,7 @@ public class Game_Control : MonoBehaviour {
 	/// WaitForSeconds uses scaled time, so the 5 second wait needs timeScale above 0. The "Admob"
 	/// flag is shared with LoseF, so an interstitial is shown on every other end screen.
 	/// </summary>
-	IEnumerator ExampleWin()
+	IEnumerator Show_Win()
 	{
 		if(PlayerPrefs.GetInt("Admob") == 1) 
 		{
@@ -238,7 +238,7 @@ public class Game_Control : MonoBehaviour {
 	/// In mode 1 the delay shrinks by 10% before each wait, giving 1.8, 1.62 and then 1.458
 	/// seconds.
 	/// </summary>
-	IEnumerator Example()
+	IEnumerator Next_Wave()
 	{
 		if (ModI == 1) 
 		{
@@ -427,7 +427,7 @@ public class Game_Control : MonoBehaviour {
 		{
 		case ShowResult.Finished:
 			Debug.Log ("The ad was successfully shown.");
-			// The score was already paid once (by ExampleWin in mode 0, per kill in modes 1 and
+			// The score was already paid once (by Show_Win in mode 0, per kill in modes 1 and
 			// 2), so paying it again doubles it: a score of 5 ends as 10 silver.
 			PlayerPrefs.SetInt ("Silver",PlayerPrefs.GetInt("Silver")+Score);
 			Score *= 2;

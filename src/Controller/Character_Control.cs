@@ -270,10 +270,10 @@ namespace Controller
                 {
                     Rb.GetComponent<Rigidbody>().isKinematic = false;
                 }
-                StartCoroutine(Example());
+                StartCoroutine(Show_Lose());
             }
         }
-        IEnumerator Example()
+        IEnumerator Show_Lose()
         {
             yield return new WaitForSeconds(3);
             GM.LoseF();
