@@ -104,7 +104,6 @@ public class Arrow : MonoBehaviour
                     }
                     else
                     {
-                        Collis = true;
                         GetComponent<Rigidbody>().isKinematic = true;
                     }
                 }
@@ -143,7 +142,6 @@ public class Arrow : MonoBehaviour
                     }
                     else
                     {
-                        Collis = true;
                         GetComponent<Rigidbody>().isKinematic = true;
                     }
                 }
