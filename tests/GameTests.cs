@@ -201,7 +201,7 @@ public class GameTests : Play
         Start(0, "Start=1 Silver=10");
         Do("click Menu.Current_Level 1", "wait 0.1");
         KillAll();
-        Do("wait 5");
+        WaitFor(() => Shown("WinO"), 6);
         Assert.Equal(11, Pref("Silver"));
         Do("click Game_Control.DoubleCoin", "wait 0.1");
         Assert.Equal((12, "2", false), (Pref("Silver"), Text("Points"), Shown("DubleCoinsO")));
